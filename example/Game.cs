@@ -1,5 +1,4 @@
-// Plays Unity's part: builds the scenes as Unity would load them, runs the frames and turns typed
-// commands into clicks and keys.
+// Plays Unity's part: builds the scenes, runs the frames, turns typed commands into clicks and keys
 using System;
 using System.Linq;
 using UnityEngine;
@@ -7,8 +6,6 @@ using UnityEngine.UI;
 
 public static class Game
 {
-    const float frameLength = 1 / 30f;
-
     static void Main()
     {
         Start();
@@ -23,22 +20,22 @@ public static class Game
     {
         Engine.buildScene = BuildScene;
         Engine.Start(1);
-        Engine.Frame(frameLength, false, false, null);
+        Engine.Frame(false, false, null);
         Console.Write(Screen());
     }
 
     public static void Command(string line)
     {
         string[] words = line.Split(' ', 2);
-        if (words[0] == "click" && words.Length == 1)
-            Engine.Frame(frameLength, false, true, null);
+        if (line == "click")
+            Engine.Frame(false, true, null);
         else if (words[0] == "click" && Find(words[1]) != null)
-            Engine.Frame(frameLength, false, true, Find(words[1]));
-        else if (words[0] == "escape")
-            Engine.Frame(frameLength, true, false, null);
-        else if (words[0] == "wait" && words.Length == 2 && float.TryParse(words[1], out float seconds))
-            for (int frames = (int)Math.Ceiling(seconds / frameLength); frames > 0; frames--)
-                Engine.Frame(frameLength, false, false, null);
+            Engine.Frame(false, true, Find(words[1]));
+        else if (line == "escape")
+            Engine.Frame(true, false, null);
+        else if (words[0] == "wait" && float.TryParse(words[^1], out float seconds))
+            for (int frames = (int)Math.Ceiling(seconds * 30); frames > 0; frames--)
+                Engine.Frame(false, false, null);
         else
             Console.WriteLine("unknown: " + line);
     }
@@ -51,29 +48,25 @@ public static class Game
             ?? shown.FirstOrDefault(o => o.name == name);
     }
 
-    public static string Screen()
+    static string Screen()
     {
         string screen = $"scene {UnityEngine.SceneManagement.SceneManager.GetActiveScene().buildIndex}, timeScale {Time.timeScale}\n";
         foreach (GameObject o in Engine.objects.Where(o => o.activeInHierarchy)) {
-            Text text = o.GetComponent<Text>();
-            LineRenderer line = o.GetComponent<LineRenderer>();
-            AudioSource audio = o.GetComponent<AudioSource>();
-            if (text != null)
-                screen += o.transform.parent?.gameObject.GetComponent<Button>() != null ? $"  [{text.text}]\n" : $"  {o.name}: {text.text}\n";
-            if (line != null)
+            if (o.GetComponent<Text>() is Text text)
+                screen += $"  {o.name}: {text.text}\n";
+            if (o.GetComponent<LineRenderer>() is LineRenderer line)
                 screen += $"  route {line.start} - {line.end}\n";
             if (o.tag == "Player")
                 screen += $"  player at {o.transform.position}\n";
-            if (audio != null)
+            if (o.GetComponent<AudioSource>() is AudioSource audio)
                 screen += $"  {o.name} volume {audio.volume:0.###}\n";
         }
         return screen;
     }
 
-    static GameObject Make(string name, GameObject parent, float x = 0, float y = 0)
+    static GameObject Make(string name, GameObject parent = null)
     {
         GameObject o = new GameObject(name);
-        o.transform.position = new Vector3(x, y, 0);
         o.transform.SetParent(parent?.transform);
         return o;
     }
@@ -93,13 +86,20 @@ public static class Game
     }
     static TravelLocation MakeSystem(string name, GameObject map, float x, float y, SpaceEvent spaceEvent)
     {
-        GameObject system = Make(name, map, x, y);
+        GameObject system = Make(name, map);
+        system.transform.position = new Vector3(x, y, 0);
         system.AddComponent<AudioSource>();
         system.AddComponent<VolumeBasedOnDistance>();
         TravelLocation location = system.AddComponent<TravelLocation>();
         location.spaceEvent = spaceEvent;
         return location;
     }
+    public static Result Gain(int resourceType, int amount, string text = null) =>
+        new Result { optionResourceType = resourceType, amount = amount, text = text };
+    static Option Choice(string optionText, params Result[] results) =>
+        new Option { optionText = optionText, results = results };
+    static SpaceEvent Event(string title, string text, params Option[] options) =>
+        new SpaceEvent { problemTitle = title, problemText = text, options = options };
     static Universe.Route Link(TravelLocation point1, TravelLocation point2) =>
         new Universe.Route { point1 = point1, point2 = point2 };
 
@@ -110,18 +110,26 @@ public static class Game
             return;
         // Prefabs are assets, not part of the scene
         int sceneStart = Engine.objects.Count;
-        GameObject routeLine = Make("Route line", null);
+        GameObject routeLine = Make("Route line");
         routeLine.AddComponent<LineRenderer>();
-        GameObject optionButton = Make("Option", null);
+        GameObject optionButton = Make("Option");
         optionButton.AddComponent<Button>();
         MakeText("Label", optionButton);
         Engine.objects.RemoveRange(sceneStart, Engine.objects.Count - sceneStart);
 
-        GameObject map = Make("Universe", null);
+        GameObject map = Make("Universe");
         Universe universe = map.AddComponent<Universe>();
-        TravelLocation sol = MakeSystem("Sol", map, -25.25f, 0.25f, null);
-        TravelLocation vega = MakeSystem("Vega", map, -25, 25, null);
-        TravelLocation rigel = MakeSystem("Rigel", map, 10, 20, null);
+        TravelLocation sol = MakeSystem("Sol", map, -25.25f, 0.25f, Event("Wreck", "A wreck calls.",
+            Choice("Rescue", Gain(3, 2, "Two join."), Gain(1, -2, "They eat.")),
+            Choice("Salvage", Gain(0, 3, "Scrap sold.")),
+            Choice("Fly on")));
+        TravelLocation vega = MakeSystem("Vega", map, -25, 25, Event("Trader", "A trader calls.",
+            Choice("Trade", Gain(1, 2, "Food bought."), Gain(2, -1, "Fuel paid.")),
+            Choice("Buy a ship", Gain(0, -50, "It costs 50.")),
+            Choice("Leave")));
+        TravelLocation rigel = MakeSystem("Rigel", map, 10, 20, Event("Plague", "A fever spreads.",
+            Choice("Quarantine", Gain(3, -2, "Two die.")),
+            Choice("Feed the sick", Gain(1, -5, "The food is gone."))));
         TravelLocation haven = MakeSystem("Haven", map, 40, 0, null);
         haven.isDestination = true;
         universe.currentSolarSystem = sol;
@@ -129,9 +137,9 @@ public static class Game
         universe.playerIcon = Make("Ship", map);
         universe.playerIcon.tag = "Player";
         universe.routeLinePrefab = routeLine;
-        Make("Scene switcher", null).AddComponent<DebugSceneSwitcher>();
+        Make("Scene switcher").AddComponent<DebugSceneSwitcher>();
 
-        GameObject canvas = Make("Canvas", null);
+        GameObject canvas = Make("Canvas");
         UIBuilder ui = canvas.AddComponent<UIBuilder>();
         ui.creditsText = MakeText("Credits", canvas);
         ui.foodText = MakeText("Food", canvas);
@@ -143,6 +151,12 @@ public static class Game
         ui.optionsPanel = Make("Options", ui.eventUIScreen);
         ui.eventUIResultScreen = MakeScreen("Result", canvas, false);
         ui.resultTextGo = MakeText("Results", ui.eventUIResultScreen).gameObject;
+        GameObject ok = Make("OK", ui.eventUIResultScreen);
+        MakeText("Label", ok, "OK");
+        ok.AddComponent<Button>().onClick.AddListener(() => {
+            ui.eventUIResultScreen.SetActive(false);
+            ui.ResumeTime();
+        });
         ui.winEventUIScreen = MakeScreen("You won", canvas, false);
         ui.escapeMenu = MakeScreen("Paused", canvas);
         ui.optionButtonPrefab = optionButton;

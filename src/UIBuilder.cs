@@ -32,6 +32,15 @@ public class UIBuilder : MonoBehaviour
         eventUIScreen.SetActive(false);
         this.UpdateResourceUI();
     }
+    private void Start()
+    {
+        // Each arrival loads a map scene, so this shows what waits at the system reached
+        TravelLocation solarSystem = Universe.instance.currentSolarSystem;
+        if (solarSystem.isDestination)
+            this.BuildWinEventWindow();
+        else if (solarSystem.spaceEvent != null)
+            this.BuildEventWindow(solarSystem.spaceEvent);
+    }
     private void Update()
     {
         
@@ -139,8 +148,9 @@ public class UIBuilder : MonoBehaviour
                 foreach (Result result in option.results) {
                     // Positive amounts get an explicit plus sign; negative amounts already carry a
                     // minus, so an option reads e.g. "Trade ( +2 Food -1 Fuel)".
+                    buttonString += " ";
                     if (result.amount > 0) {
-                        buttonString += " +";
+                        buttonString += "+";
                     }
                     // The int resource type is cast to ResourceType so its name is printed: 0
                     // Credits, 1 Food, 2 Fuel, 3 Population.

@@ -1,5 +1,5 @@
-// A plain stand-in of the Unity engine: only what the game's scripts call, plus the Engine class
-// through which example/ plays the Unity player's part. It draws nothing and plays no sound.
+// A plain stand-in of the Unity engine, with no drawing and no sound: what the scripts call, and
+// Engine, the player's loop that example/ drives
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -14,26 +14,17 @@ public class Object
     public string name;
     internal bool destroyed;
 
-    // A destroyed object compares equal to null, as in Unity
-    public static bool operator ==(Object a, Object b)
-    {
-        if (a is null || a.destroyed) return b is null || b.destroyed;
-        return ReferenceEquals(a, b);
-    }
+    // A destroyed object compares equal to null
+    public static bool operator ==(Object a, Object b) => a is null || a.destroyed ? b is null || b.destroyed : ReferenceEquals(a, b);
     public static bool operator !=(Object a, Object b) => !(a == b);
 
     // Copies the prefab with its components and children into the active scene
     public static GameObject Instantiate(GameObject original)
     {
-        GameObject copy = new GameObject(original.name) { tag = original.tag, active = original.active };
-        copy.transform.position = original.transform.position;
-        foreach (Component c in original.components) {
-            Component component = c.Clone();
-            component.gameObject = copy;
-            copy.components.Add(component);
-        }
+        GameObject copy = new GameObject(original.name);
+        copy.components = original.components.Select(c => c.Clone(copy)).ToList();
         foreach (Transform child in original.transform.children)
-            Instantiate(child.gameObject).transform.SetParent(copy.transform);
+            Instantiate(child.gameObject).transform.parent = copy.transform;
         return copy;
     }
     public static void Destroy(GameObject obj) => Engine.destroying.Add(obj);
@@ -72,7 +63,7 @@ public class GameObject : Object
         return found;
     }
     public static GameObject FindGameObjectWithTag(string tag) =>
-        Engine.objects.FirstOrDefault(o => o.activeInHierarchy && o.tag == tag);
+        Engine.objects.FirstOrDefault(o => o.tag == tag);
 }
 
 public class Component : Object
@@ -80,7 +71,12 @@ public class Component : Object
     public GameObject gameObject;
     public Transform transform => gameObject.transform;
     public T GetComponent<T>() => gameObject.GetComponent<T>();
-    internal virtual Component Clone() => (Component)MemberwiseClone();
+    internal virtual Component Clone(GameObject owner)
+    {
+        Component copy = (Component)MemberwiseClone();
+        copy.gameObject = owner;
+        return copy;
+    }
 }
 
 public class Transform : Component
@@ -90,28 +86,28 @@ public class Transform : Component
     Transform parentTransform;
 
     public Transform parent {
-        get { return parentTransform; }
-        set { SetParent(value); }
+        get => parentTransform;
+        set {
+            parentTransform?.children.Remove(this);
+            parentTransform = value;
+            value?.children.Add(this);
+        }
     }
-    public void SetParent(Transform newParent)
-    {
-        parentTransform?.children.Remove(this);
-        parentTransform = newParent;
-        newParent?.children.Add(this);
-    }
+    public void SetParent(Transform newParent) => parent = newParent;
 }
 
 public class MonoBehaviour : Component
 {
     internal bool awoken, started;
+    internal List<IEnumerator> routines = new List<IEnumerator>();
 
-    // Runs the routine to its first yield now; Engine resumes it in later frames
+    // Runs the routine to its first yield; Engine resumes it in the next frames
     public void StartCoroutine(IEnumerator routine)
     {
-        if (routine.MoveNext()) Engine.routines.Add((this, routine));
+        if (routine.MoveNext()) routines.Add(routine);
     }
     internal void Send(string message) =>
-        GetType().GetMethod(message, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)?.Invoke(this, null);
+        GetType().GetMethod(message, BindingFlags.Instance | BindingFlags.NonPublic)?.Invoke(this, null);
 }
 
 public class WaitForSecondsRealtime
@@ -130,8 +126,8 @@ public enum KeyCode { Escape }
 public static class Input
 {
     internal static bool escape, mouse;
-    public static bool GetKeyDown(KeyCode key) => key == KeyCode.Escape && escape;
-    public static bool GetMouseButtonDown(int button) => button == 0 && mouse;
+    public static bool GetKeyDown(KeyCode key) => escape;
+    public static bool GetMouseButtonDown(int button) => mouse;
 }
 
 public struct Vector3
@@ -142,7 +138,7 @@ public struct Vector3
     public float magnitude => (float)Math.Sqrt(x * x + y * y + z * z);
     public static Vector3 operator +(Vector3 a, Vector3 b) => new Vector3(a.x + b.x, a.y + b.y, a.z + b.z);
     public static Vector3 operator -(Vector3 a, Vector3 b) => new Vector3(a.x - b.x, a.y - b.y, a.z - b.z);
-    public static Vector3 operator *(Vector3 a, float d) => new Vector3(a.x * d, a.y * d, a.z * d);
+    public static Vector3 operator *(Vector3 a, double d) => new Vector3((float)(a.x * d), (float)(a.y * d), (float)(a.z * d));
     public static bool operator ==(Vector3 a, Vector3 b) => (a - b).magnitude < 1e-5f;
     public static bool operator !=(Vector3 a, Vector3 b) => !(a == b);
     public override string ToString() => $"({x:F2}, {y:F2}, {z:F2})";
@@ -152,11 +148,9 @@ public struct Vector3
     {
         t = Math.Clamp(t, 0, 1);
         float lengthA = a.magnitude, lengthB = b.magnitude;
-        double angle = Math.Acos(Math.Clamp((a.x * b.x + a.y * b.y + a.z * b.z) / (lengthA * lengthB), -1, 1));
-        if (angle < 1e-6) return a + (b - a) * t;
-        double sin = Math.Sin(angle);
-        float length = lengthA + (lengthB - lengthA) * t;
-        return a * (float)(Math.Sin((1 - t) * angle) / sin * length / lengthA) + b * (float)(Math.Sin(t * angle) / sin * length / lengthB);
+        double angle = Math.Acos((a.x * b.x + a.y * b.y + a.z * b.z) / (lengthA * lengthB));
+        double length = (lengthA + (lengthB - lengthA) * t) / Math.Sin(angle);
+        return a * (Math.Sin((1 - t) * angle) * length / lengthA) + b * (Math.Sin(t * angle) * length / lengthB);
     }
 }
 
@@ -186,37 +180,33 @@ public static class Debug
     public static void LogError(object message) => Console.Error.WriteLine(message);
 }
 
-// The Unity player's own loop, driven by the host
 public static class Engine
 {
     public static Action<int> buildScene;
     public static List<GameObject> objects = new List<GameObject>();
     internal static List<GameObject> destroying = new List<GameObject>();
-    internal static List<(MonoBehaviour owner, IEnumerator routine)> routines = new List<(MonoBehaviour, IEnumerator)>();
 
-    // A fresh game: everything goes, the clocks restart and the scene with that index loads
+    // A fresh game: everything goes, time runs and that scene loads
     public static void Start(int buildIndex)
     {
-        objects.ToList().ForEach(Kill);
-        routines.Clear();
-        SceneManager.activeSceneChanged = null;
-        Time.time = Time.realtimeSinceStartup = 0;
+        destroying.AddRange(objects);
         Time.timeScale = 1;
         SceneManager.LoadScene(buildIndex);
         EndFrame();
     }
 
-    // One frame of that length, in which Escape or the mouse may go down, on clicked if not null
-    public static void Frame(float seconds, bool escape, bool mouse, GameObject clicked)
+    // One frame of 1/30 s, in which Escape or the mouse may go down, on clicked if not null
+    public static void Frame(bool escape, bool mouse, GameObject clicked)
     {
-        Time.realtimeSinceStartup += seconds;
-        Time.time += seconds * Time.timeScale;
+        Time.realtimeSinceStartup += 1 / 30f;
+        Time.time += Time.timeScale / 30;
         Input.escape = escape;
         Input.mouse = mouse;
-        foreach (var r in routines.ToList()) {
-            bool waiting = r.routine.Current is WaitForSecondsRealtime wait && Time.realtimeSinceStartup < wait.until;
-            if (r.owner == null || !waiting && !r.routine.MoveNext()) routines.Remove(r);
-        }
+        foreach (MonoBehaviour m in Behaviours())
+            foreach (IEnumerator routine in m.routines.ToList()) {
+                bool waiting = routine.Current is WaitForSecondsRealtime wait && Time.realtimeSinceStartup < wait.until;
+                if (!waiting && !routine.MoveNext()) m.routines.Remove(routine);
+            }
         foreach (MonoBehaviour m in Behaviours().Where(m => !m.started)) {
             m.started = true;
             m.Send("Start");
@@ -227,27 +217,38 @@ public static class Engine
             clicked.components.OfType<MonoBehaviour>().ToList().ForEach(m => m.Send("OnMouseDown"));
         }
         EndFrame();
-        Input.escape = Input.mouse = false;
     }
 
-    internal static List<MonoBehaviour> Behaviours() =>
+    static List<MonoBehaviour> Behaviours() =>
         objects.Where(o => o.activeInHierarchy).SelectMany(o => o.components.OfType<MonoBehaviour>()).ToList();
 
+    // Destroys what is due; a scene load then removes all but the kept objects, has the host
+    // build the scene, wakes it and tells activeSceneChanged
     static void EndFrame()
     {
-        do {
-            destroying.ForEach(Kill);
-            destroying.Clear();
-        } while (SceneManager.LoadPending());
+        destroying.ForEach(Kill);
+        destroying.Clear();
+        if (SceneManager.pending < 0)
+            return;
+        Scene old = SceneManager.active;
+        SceneManager.active = new Scene { buildIndex = SceneManager.pending };
+        SceneManager.pending = -1;
+        objects.Where(o => !Kept(o)).ToList().ForEach(Kill);
+        buildScene(SceneManager.active.buildIndex);
+        foreach (MonoBehaviour m in Behaviours().Where(m => !m.awoken)) {
+            m.awoken = true;
+            m.Send("Awake");
+        }
+        SceneManager.activeSceneChanged?.Invoke(old, SceneManager.active);
+        EndFrame();
     }
 
-    internal static void Kill(GameObject obj)
+    static void Kill(GameObject obj)
     {
         obj.destroyed = true;
         obj.components.ForEach(c => c.destroyed = true);
         objects.Remove(obj);
         obj.transform.children.ForEach(child => Kill(child.gameObject));
     }
-    internal static bool Kept(GameObject obj) =>
-        obj.kept || obj.transform.parent != null && Kept(obj.transform.parent.gameObject);
+    static bool Kept(GameObject obj) => obj.kept || obj.transform.parent != null && Kept(obj.transform.parent.gameObject);
 }
