@@ -29,8 +29,8 @@ public static class Game
         string[] words = line.Split(' ', 2);
         if (line == "click")
             Engine.Frame(false, true, null);
-        else if (words[0] == "click" && Find(words[1]) != null)
-            Engine.Frame(false, true, Find(words[1]));
+        else if (words[0] == "click" && Find(words[1]) is GameObject target)
+            Engine.Frame(false, true, target);
         else if (line == "escape")
             Engine.Frame(true, false, null);
         else if (words[0] == "wait" && float.TryParse(words[^1], out float seconds))
