@@ -125,7 +125,6 @@ public static class Game
             Choice("Fly on")));
         TravelLocation vega = MakeSystem("Vega", map, -25, 25, Event("Trader", "A trader calls.",
             Choice("Trade", Gain(1, 2, "Food bought."), Gain(2, -1, "Fuel paid.")),
-            Choice("Buy a ship", Gain(0, -50, "It costs 50.")),
             Choice("Leave")));
         TravelLocation rigel = MakeSystem("Rigel", map, 10, 20, Event("Plague", "A fever spreads.",
             Choice("Quarantine", Gain(3, -2, "Two die.")),
