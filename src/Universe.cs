@@ -52,6 +52,10 @@ public class Universe : MonoBehaviour
             Destroy(this.gameObject);
         }
     }
+    void OnDestroy()
+    {
+        SceneManager.activeSceneChanged -= DestroyOnMenuScreen;
+    }
     void JumpToSolarSystem()
     {
         isTraveling = false;

@@ -64,6 +64,7 @@ public class GameTests
         Play("click Vega", "wait 2.1");
         Assert.Equal(3, Scene());
         Assert.Empty(Engine.objects);
+        Assert.Null(SceneManager.activeSceneChanged);
     }
 
     [Fact]

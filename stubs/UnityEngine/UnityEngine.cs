@@ -246,7 +246,7 @@ public static class Engine
     static void Kill(GameObject obj)
     {
         obj.destroyed = true;
-        obj.components.ForEach(c => c.destroyed = true);
+        obj.components.ForEach(c => { c.destroyed = true; (c as MonoBehaviour)?.Send("OnDestroy"); });
         objects.Remove(obj);
         obj.transform.children.ForEach(child => Kill(child.gameObject));
     }
