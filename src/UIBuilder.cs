@@ -45,12 +45,13 @@ public class UIBuilder : MonoBehaviour
     {
         
         if (Input.GetKeyDown(KeyCode.Escape)) {
-            // Escape toggles the menu; time is paused while it is open and resumed when it closes.
+            // Escape toggles the menu; time is paused while it is open and resumed when it closes
+            // if no other window is open.
             escapeMenu.SetActive(!escapeMenu.activeInHierarchy);
             if (escapeMenu.activeInHierarchy) {
                 Time.timeScale = 0;
             }
-            else
+            else if (!eventUIScreen.activeInHierarchy && !eventUIResultScreen.activeInHierarchy && !winEventUIScreen.activeInHierarchy)
                 Time.timeScale = 1;
         }
         if (Input.GetMouseButtonDown(0)) {
