@@ -137,7 +137,7 @@ public class UIBuilder : MonoBehaviour
         }
         // Loops through each response option and creates a button for it
         foreach (Option option in spaceEvent.options) {
-            GameObject newButton = Instantiate(optionButtonPrefab) as GameObject;
+            GameObject newButton = Instantiate(optionButtonPrefab);
             // Tracked so DestroyOldUIElements can remove these buttons once an option is chosen.
             objectsToDestroy.Add(newButton);
             newButton.transform.SetParent(optionsPanel.transform);

@@ -71,7 +71,7 @@ public class Universe : MonoBehaviour
     {
         // Loops every link on the map and generates a linerenderer between the two TravelLocations
         foreach (Route route in map) {
-            GameObject routeObject = Instantiate(routeLinePrefab) as GameObject;
+            GameObject routeObject = Instantiate(routeLinePrefab);
             routeObject.transform.parent = this.transform;
             LineRenderer lr = routeObject.GetComponent<LineRenderer>();
             lr.SetPosition(0, route.point1.transform.position);
