@@ -82,10 +82,9 @@ public class UIBuilder : MonoBehaviour
     {
                 
         i++;
-        char[] t = text.ToCharArray();
-        outputString += t[i];
+        outputString += text[i];
 
-        if (i == t.Length - 1) {
+        if (i == text.Length - 1) {
             textTickerDone = true;
         }
 
