@@ -60,9 +60,8 @@ public class Universe : MonoBehaviour
     {
         isTraveling = false;
         Result fuelCost = new Result();
-        // Type 2 is Fuel in ResourceType, so every jump costs 1 fuel; the scene swaps only when
-        // UpdateResource returns true.
-        fuelCost.optionResourceType = 2;
+        // Every jump costs 1 fuel; the scene swaps only when UpdateResource returns true.
+        fuelCost.optionResourceType = (int)ResourceType.Fuel;
         fuelCost.amount = -1;
         if (MainStats.instance.UpdateResource(fuelCost))
             FindObjectOfType<DebugSceneSwitcher>().SwapScenes();
