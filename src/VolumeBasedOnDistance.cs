@@ -19,11 +19,11 @@ public class VolumeBasedOnDistance : MonoBehaviour
     }
     void UpdateVolume()
     {
-        float f = (target.position - transform.position).magnitude;
-        if (f <= maxDist) {
+        float distance = (target.position - transform.position).magnitude;
+        if (distance <= maxDist) {
             // Linear fade from maxVolume at distance 0 to 0 at maxDist; with defaults, 25 units
             // gives 0.05.
-            audioSource.volume = maxVolume - (f * (maxVolume/maxDist));
+            audioSource.volume = maxVolume - (distance * (maxVolume/maxDist));
         }
         else
             audioSource.volume = 0;
